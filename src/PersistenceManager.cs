@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using UnityEngine;
-using UnityEngine.Assertions;
 using Newtonsoft.Json;
 
 namespace Belvovia

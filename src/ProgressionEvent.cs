@@ -6,10 +6,10 @@ using UnityEngine.UI;
 namespace Belvovia
 {
    /// <summary>
-   /// Reported through AnalyticsEvent.OnSendDesignTutorial. Inserting a member shifts the integer
+   /// Reported through GlobalGameEvent.OnSendDesignTutorial. Inserting a member shifts the integer
    /// values of later members.
    /// </summary>
-   public enum TutorialEvent {
+   public enum ProgressionEvent {
         EnterName,
         MakeMovie,
         UpgradeTalent,
@@ -20,6 +20,11 @@ namespace Belvovia
         Store,
         SecondSlot,
         ResearchFactory,
-        Prominence
+        Prominence,
+        Evolve,
+        HireSecond,
+        ThirdSlot,
+        UnlockComedy,
+        UnlockBush
     }
 }

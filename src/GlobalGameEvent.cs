@@ -1,6 +1,5 @@
 using DG.Tweening;
 using UnityEngine;
-using Parse;
 
 namespace Belvovia
 {
@@ -9,9 +8,9 @@ namespace Belvovia
     /// The events are static, so a listener stays subscribed, and reachable, until it removes
     /// itself.
     /// </summary>
-    public class AnalyticsEvent
+    public class GlobalGameEvent
     {
-        public delegate void OnSendDesignTutorialHandler(TutorialEvent id, bool finish);
+        public delegate void OnSendDesignTutorialHandler(ProgressionEvent id, bool finish);
         public delegate void OnSendDesignButtonhandler(ButtonEvent id);
         public delegate void OnStartGameDesignHandler(long timeSecond);
         public delegate void OnFinishLoadingHandler(long timeSecond);
@@ -28,9 +27,12 @@ namespace Belvovia
         public delegate void OnUnlockTVShowHandler(string name, bool unlock, int level);
         public delegate void OnGetBoosterHandler(string rarity, string chara);
         public delegate void OnProminenceHandler(int currentLevel);
+        public delegate void OnSendCloudDataHandler();
+        public delegate void OnCompensationHandler(CompensationEvent type, string id, double value);
+        public delegate void OnProgressionTriggerHandler(ProgressionEvent id);
 
         public static event OnSendDesignTutorialHandler onSendDesignTutorialE;
-        public static void OnSendDesignTutorial(TutorialEvent id, bool finish)
+        public static void OnSendDesignTutorial(ProgressionEvent id, bool finish)
         {
             // The null check makes raising with no listeners a no-op instead of a
             // NullReferenceException. Every raiser below follows the same pattern.
@@ -117,6 +119,48 @@ namespace Belvovia
         public static void OnProminence(int currentLevel)
         {
             if (onProminenceE != null) onProminenceE(currentLevel);
+        }
+
+        /// <summary>
+        /// Cloud save triggers: each one asks PersistenceManager to upload the save.
+        /// </summary>
+        public static event OnSendCloudDataHandler onSendCloudBuyStoreE;
+        public static event OnSendCloudDataHandler onSendCloudUnlockBoosterE;
+        public static event OnSendCloudDataHandler onSendCloudExchangeTrophyE;
+        public static event OnSendCloudDataHandler onSendCloudProminenceE;
+        public static event OnSendCloudDataHandler onSendCloudMakeMovieE;
+        public static event OnSendCloudDataHandler onSendCloudNextSeasonTvShowE;
+        public static event OnSendCloudDataHandler onSendCloudTutorialEndE;
+        public static event OnSendCloudDataHandler onSendCloudEvolveStartE;
+
+        public static event OnSendCloudDataHandler onSendCloudGemsStatusChangedE;
+        public static void OnSendCloudGemStatusChanged()
+        {
+            if (onSendCloudGemsStatusChangedE != null) onSendCloudGemsStatusChangedE();
+        }
+
+        public static event OnSendCloudDataHandler onSendCloudStarStatusChangedE;
+        public static void OnSendCloudStarStatusChanged()
+        {
+            if (onSendCloudStarStatusChangedE != null) onSendCloudStarStatusChangedE();
+        }
+
+        public static event OnSendCloudDataHandler onSendCloudLevelUpE;
+        public static void OnSendCloudLevelUp()
+        {
+            if (onSendCloudLevelUpE != null) onSendCloudLevelUpE();
+        }
+
+        public static event OnCompensationHandler onCompensationE;
+        public static void OnCompensation(CompensationEvent type, string id, double value)
+        {
+            if (onCompensationE != null) onCompensationE(type, id, value);
+        }
+
+        public static event OnProgressionTriggerHandler onProgressionTriggerE;
+        public static void OnProgressionTrigger(ProgressionEvent id)
+        {
+            if (onProgressionTriggerE != null) onProgressionTriggerE(id);
         }
     }
 }

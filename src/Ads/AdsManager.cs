@@ -1,0 +1,7 @@
+namespace Belvovia.Ads
+{
+    public class AdsManager : MonoBehaviourSingleton<AdsManager>
+    {
+        public bool skipTimer;
+    }
+}

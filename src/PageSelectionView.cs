@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Belvovia
+{
+    public class PageSelectionView : MonoBehaviour
+    {
+        public Image[] dots;
+        public GameObject[] indicator;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Belvovia
+{
+    public class ProfilePanelPresenter : MonoBehaviourSingleton<ProfilePanelPresenter>
+    {
+        public int currentRewardIndex;
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Belvovia
+{
+    public class SettingPanelPresenter : MonoBehaviourSingleton<SettingPanelPresenter>
+    {
+        public AudioSource bgmSource;
+    }
+}
