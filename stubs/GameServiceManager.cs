@@ -45,7 +45,7 @@ namespace Belvovia
             try
             {
                 var path = Path.Combine(CloudFolder, name);
-                text = File.Exists(path) ? File.ReadAllText(path) : "";
+                text = Path.Exists(path) ? File.ReadAllText(path) : "";
             }
             catch (Exception e) { error = e; }
             callback?.Invoke(text, error);
