@@ -31,12 +31,13 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Writes a key of the current save before the game starts.
+        /// Writes a key of the current save (or, with folder "", of the save from before the
+        /// version folders) before the game starts.
         /// </summary>
-        protected void Saved(string key, object value)
+        protected void Saved(string key, object value, string folder = "Ver_0/")
         {
             Application.persistentDataPath = SaveFolder;
-            ES2.Save(value, "Ver_0/" + key);
+            ES2.Save(value, folder + key);
         }
 
         protected static void Click(string name)
