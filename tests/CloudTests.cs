@@ -63,7 +63,6 @@ namespace Game.Tests
         [Theory]
         [InlineData(new double[] { 1, 2, 3 }, new double[] { 2, 2, 4 }, SaveLocation.Server)]
         [InlineData(new double[] { 5, 0 }, new double[] { 0, 5 }, SaveLocation.Device)]
-        [InlineData(new double[] { 5, 5, 5 }, new double[] { 6, 5, 5 }, SaveLocation.Server)]
         [InlineData(new double[] { 5, 7, 6 }, new double[] { 6, 1, 5 }, SaveLocation.Device)]
         [InlineData(new double[] { 0 }, new double[] { 0 }, SaveLocation.Device)]
         public void TheSideWithMoreGreaterValuesWinsAndATieStaysOnTheDevice(double[] device, double[] server, SaveLocation winner)

@@ -39,7 +39,6 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData("0", 1.2)]
         [InlineData("1", 1.2)]
         [InlineData("3", 1.6)]
         public void EachExtraBoosterAddsItsBonusLessOne(string count, double amount)

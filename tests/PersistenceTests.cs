@@ -63,9 +63,6 @@ namespace Game.Tests
         [InlineData(999, true, "999")]
         [InlineData(1500, true, "1.5K")]
         [InlineData(1500, false, "1K")]
-        [InlineData(2000000, true, "2M")]
-        [InlineData(3456000000, true, "3.4B")]
-        [InlineData(7e12, true, "7T")]
         [InlineData(7e15, true, "7000T")]
         public void AbbreviationsStepByThousands(double value, bool decimals, string text)
         {

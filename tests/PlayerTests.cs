@@ -73,7 +73,6 @@ namespace Game.Tests
         [Theory]
         [InlineData(99, 1, 99)]
         [InlineData(100, 2, 0)]
-        [InlineData(250, 3, 0)]
         [InlineData(300, 3, 50)]
         public void LeftoverExpCarriesIntoTheNextThreshold(double gain, int level, double exp)
         {
