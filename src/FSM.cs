@@ -23,7 +23,7 @@ namespace Belvovia
                 stateBuilding[building] = new BuildingState((int)building);
         }
 
-        public IBFSMState CurrentState { get { return states.Count > 0 ? states.Peek() : null; } }
+        IBFSMState CurrentState { get { return states.Count > 0 ? states.Peek() : null; } }
 
         public void PushState(IBFSMState state, TransitionType type, object customData)
         {
