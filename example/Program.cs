@@ -148,18 +148,21 @@ namespace Example
         {
             if (type == typeof(GameObject))
                 return Child(parent, name, false);
-            foreach (Component component in FindScene(type))
-                return component;
+            Component shared = SceneComponent(type);
+            if (shared != null)
+                return shared;
             var made = AddComponent(Child(parent, name, true), type);
             Fill(made);
             return made;
         }
 
-        static IEnumerable<Component> FindScene(Type type)
+        /// <summary>
+        /// The scene component (a root object's) of that type, or null.
+        /// </summary>
+        static Component SceneComponent(Type type)
         {
-            var found = typeof(UnityEngine.Object).GetMethod("FindObjectOfType").MakeGenericMethod(type).Invoke(null, null);
-            if (found != null && type.IsSubclassOf(typeof(MonoBehaviour)) && ((Component)found).transform.parent == null)
-                yield return (Component)found;
+            var found = (Component)typeof(UnityEngine.Object).GetMethod("FindObjectOfType").MakeGenericMethod(type).Invoke(null, null);
+            return found != null && type.IsSubclassOf(typeof(MonoBehaviour)) && found.transform.parent == null ? found : null;
         }
 
         /// <summary>
