@@ -31,8 +31,8 @@ namespace Belvovia
             this.itemView = itemView;
             this.index = index;
             hirePrice.Value = model.hirePrice;
-            status.Value = Persistence.Exists(Key + "status") ? Persistence.LoadFromString<bool>(Key + "status") ? TalentStatus.HIRED : TalentStatus.HIDE
-                : index == 0 ? TalentStatus.HIRED : TalentStatus.HIDE;
+            bool hired = Persistence.Exists(Key + "status") ? Persistence.LoadFromString<bool>(Key + "status") : index == 0;
+            status.Value = hired ? TalentStatus.HIRED : TalentStatus.HIDE;
             if (Persistence.Exists(Key + "level")) level.Value = Persistence.LoadFromString<int>(Key + "level");
             if (Persistence.Exists(Key + "charisma")) charisma.Value = Persistence.LoadFromString<int>(Key + "charisma");
 
