@@ -438,7 +438,7 @@ public class PlayerPersistence : MonoBehaviour, InitializerAwake, InitializerSta
                 TotalRevenue.Value += amount;
 
             }
-            GameAnalytics.NewProgressionEvent(GAProgressionStatus.Complete, "TOTAl_REVENUE", (int) TotalRevenue.Value);
+            GameAnalytics.NewProgressionEvent(GAProgressionStatus.Complete, "TOTAl_REVENUE", (int) System.Math.Min(TotalRevenue.Value, int.MaxValue));
 
             if (itemId != null)
             {
@@ -1034,7 +1034,6 @@ public class PlayerPersistence : MonoBehaviour, InitializerAwake, InitializerSta
         if (Persistence.Exists(directorLevelKey))
         {
             directorLevel.Value = Utility.ObjectConversion<int>(Persistence.LoadObject(directorLevelKey));
-            RefreshCurrentExp();
             for (int i = 0; i < Database.DirectorLevel.Count; i++)
             {
                 if (Database.DirectorLevel[i].level <= TotalDirector.Value)
@@ -1058,6 +1057,7 @@ public class PlayerPersistence : MonoBehaviour, InitializerAwake, InitializerSta
                 }
             }
         }
+        RefreshCurrentExp();
     }
 
     void SaveLifetimeSpendingCoin()

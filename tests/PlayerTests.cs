@@ -84,12 +84,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ANewSavesFirstGainReachesLevelTwo()
+        public void ANewSavesFirstGainIsMeasuredAgainstLevelOnesThreshold()
         {
             Start();
             Player.AddExp(1);
-            Assert.Equal(2, Player.directorLevel.Value);
+            Assert.Equal(1, Player.directorLevel.Value);
             Assert.Equal(1, Player.exp.Value);
+            Assert.Equal(100, Player.currentTotalExp.Value);
         }
 
         [Fact]

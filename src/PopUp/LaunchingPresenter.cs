@@ -190,7 +190,7 @@ namespace Belvovia.PopUp
                             if (secretMovieModel.talents[k] == "NONE")
                             {
                                 secretItemCheck[k] = true;
-                                break;
+                                continue;
                             }
                             for (int l = 0; l < valueTalent.Length; l++)
                             {
