@@ -26,8 +26,7 @@ namespace Belvovia {
             FSM.isMenuSection
                 .TakeUntilDisable(this.gameObject)
                 .Where(x => {
-                    var a = true;
-                    return x == a;
+                    return x;
                 })
                 .Subscribe(_ => {
 
