@@ -107,20 +107,19 @@ namespace Belvovia
         /// matching the identifiers used by Save and Load.
         /// </summary>
         void GetFolderAndFiles(string persistencePath, string path) {
-            string subFolder = string.Concat(path);
-            string[] files = ES2.GetFiles(persistencePath + subFolder);
+            string[] files = ES2.GetFiles(persistencePath + path);
             foreach (string file in files) {
-                string subEntryFile = subFolder + file;
+                string subEntryFile = path + file;
                 if (!userData.ContainsKey(subEntryFile)) {
                     // Loading stores the value into userData as it goes; the returned value itself
                     // is not used.
-                    object temp = LoadPlayerDataAsObject(subEntryFile);
+                    LoadPlayerDataAsObject(subEntryFile);
                 }
             }
 
-            var folders = ES2.GetFolders(persistencePath + subFolder);
+            var folders = ES2.GetFolders(persistencePath + path);
             foreach (var folder in folders) {
-                var subEntryFolder = subFolder + folder + "/";
+                var subEntryFolder = path + folder + "/";
                 GetFolderAndFiles(persistencePath, subEntryFolder);
             }
         }
