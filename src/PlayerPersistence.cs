@@ -376,8 +376,6 @@ public class PlayerPersistence : MonoBehaviour, InitializerAwake, InitializerSta
     /// </summary>
     public bool UseCost(CostType cost, double amount, ItemTypes itemType, object itemId)
     {
-        var isSuccess = true;
-
         if (cost == CostType.GOLDEN_TICKET && goldenTicket.Value >= amount)
         {
             goldenTicket.Value -= amount;
@@ -411,7 +409,6 @@ public class PlayerPersistence : MonoBehaviour, InitializerAwake, InitializerSta
         }
         else
         {
-            isSuccess = false;
             return false;
         }
 
@@ -529,9 +526,7 @@ public class PlayerPersistence : MonoBehaviour, InitializerAwake, InitializerSta
 
     public void LevelUp()
     {
-        // The compound assignment already adds one, and the outer assignment stores that same
-        // value again, so the level rises by exactly one.
-        directorLevel.Value = directorLevel.Value += 1;
+        directorLevel.Value += 1;
 
         GlobalGameEvent.OnUpdateDirectoreLevel(directorLevel.Value);
 
@@ -704,9 +699,7 @@ public class PlayerPersistence : MonoBehaviour, InitializerAwake, InitializerSta
 
     public double GetIncomeByDirector(float deltaTime)
     {
-        double cash =
-            incomeByDirector * deltaTime;
-        return cash;
+        return incomeByDirector * deltaTime;
     }
 
     /// <summary>
@@ -836,10 +829,10 @@ public class PlayerPersistence : MonoBehaviour, InitializerAwake, InitializerSta
         // stashed as the compensation amount only if no stash exists yet, so it is recorded once.
         if (ES2.Exists(totalGemKey)&&!Persistence.Exists(compensateTempGem))
         {
-            double tempGen = Utility.ObjectConversion<double>(ES2.LoadObject(totalGemKey));
-            if (tempGen>0)
+            double tempGem = Utility.ObjectConversion<double>(ES2.LoadObject(totalGemKey));
+            if (tempGem>0)
             {
-                Persistence.SaveToString(tempGen, compensateTempGem);
+                Persistence.SaveToString(tempGem, compensateTempGem);
             }
         }
         if (Persistence.Exists(totalGemKey))
@@ -893,8 +886,7 @@ public class PlayerPersistence : MonoBehaviour, InitializerAwake, InitializerSta
 
     public void SetDataWipeNotification()
     {
-        bool kom = true;
-        Persistence.SaveToString(kom, warningCompensate);
+        Persistence.SaveToString(true, warningCompensate);
     }
 
     void SaveTotalDirector()
@@ -1147,9 +1139,7 @@ public class PlayerPersistence : MonoBehaviour, InitializerAwake, InitializerSta
 
     public DateTime LoadLastLogin()
     {
-        DateTime lastLogin = Utility.ObjectConversion<DateTime>(Persistence.LoadObject(lastLoginKey));
-
-        return lastLogin;
+        return Utility.ObjectConversion<DateTime>(Persistence.LoadObject(lastLoginKey));
     }
 
     #endregion
