@@ -218,7 +218,7 @@ namespace Belvovia.PopUp
                 if (finish)
                 {
                     return true;
-                };
+                }
             }
             secretMovieModel = new SecretMovieModel();
             return false;
