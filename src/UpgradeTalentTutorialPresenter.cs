@@ -312,7 +312,6 @@ namespace Belvovia
 			{
 				view.BackToDefault();
 				Timing.RunCoroutine(firstConvo(), "firstconvo");
-				var btn = view.levelUpBtn;
 				PopUp.DirectorPopUpPresenter.Instance.tutorialCallback = () =>
 					{
 						LevelUpBtnPressFirstTalent(disableMasking);

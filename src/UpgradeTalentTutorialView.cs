@@ -14,7 +14,6 @@ namespace Belvovia
         public Button skipTextBtn;
         public Button smallConvoButton;
         public Button pageSelectionBtn;
-        public Button levelUpBtn;
         public GameObject convo;
         public Text convoText;
         public GameObject masking;
